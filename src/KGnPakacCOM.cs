@@ -84,12 +84,7 @@ namespace KGnPakacBD
             catch (System.TimeoutException TOE)
             {
                 InicializaServer();
-                object resultado = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (resultado == null)
-                {
-                    return DBNull.Value;
-                }
-                return resultado;
+                throw new System.Runtime.InteropServices.COMException(TOE.GetType().FullName + TOE.Message);
             }
             catch (System.Exception ex)
             {
@@ -303,13 +298,13 @@ namespace KGnPakacBD
             {
                 p_data_out = 0;
                 p_txtError = CE.Message;
-                return 0;
+                return 1;
             }
             catch (System.TimeoutException TOE)
             {
                 p_data_out = 0;
                 p_txtError = TOE.Message;
-                return 0;
+                return 1;
             }
             catch (System.Exception ex)
             {
@@ -510,10 +505,7 @@ namespace KGnPakacBD
             catch (System.TimeoutException TOE)
             {
                 InicializaServer();
-                parameters = (object[])pDataIN;
-                resultado = com.EjecutarSQL(parameters, out pDataOUTWCF, out pStError);
-                pDataOUT = pDataOUTWCF;
-                return resultado;
+                throw new System.Runtime.InteropServices.COMException(TOE.GetType().FullName + "  " + TOE.Message);
             }
             catch (System.Exception ex)
             {

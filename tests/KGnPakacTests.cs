@@ -72,6 +72,11 @@ namespace KGnPakacBD.Tests
 
             Assert.Equal(0, Ingresar("secreto", out datos, out error));
             Assert.Equal(new object[] { "ana" }, (object[])datos);
+
+            // A login that cannot reach the server is a failure, not a success.
+            Reiniciar();
+            Assert.Equal(1, Ingresar("secreto", out datos, out error));
+            Assert.NotEqual("", error);
         }
 
         [Fact]
@@ -171,9 +176,18 @@ namespace KGnPakacBD.Tests
             Reiniciar();
             Assert.Equal("1;Ana", Texto(Registros("Reconexion", DBNull.Value)));
 
+            // After a timeout the server may already have applied the call: the caller hears of it, the call is
+            // not sent again, and the next call runs on the new session.
+            Reiniciar();
+            COMException ex = Assert.Throws<COMException>(() => kactus.AS_ApplyUpdates("Reconexion", Paquete("2;Luis"), -1, out errores, ref ownerData));
+            Assert.Contains("TimeoutException", ex.Message);
+            Assert.Equal("1;Ana", Texto(Registros("Reconexion", DBNull.Value)));
+
             Reiniciar();
             object datos;
             string error;
+            ex = Assert.Throws<COMException>(() => kactus.EjecutarSQL(new object[] { "SELECT 1" }, out datos, out error));
+            Assert.Contains("TimeoutException", ex.Message);
             Assert.Equal(0, kactus.EjecutarSQL(new object[] { "SELECT 1" }, out datos, out error));
             // A new session: the saved login was sent again, the company was not.
             Assert.Equal(new object[] { "SELECT 1", null }, (object[])datos);
@@ -182,7 +196,7 @@ namespace KGnPakacBD.Tests
 
             // Calls without a retry report the lost session to the caller.
             Reiniciar();
-            COMException ex = Assert.Throws<COMException>(() => kactus.Generic(new object[0], out datos));
+            ex = Assert.Throws<COMException>(() => kactus.Generic(new object[0], out datos));
             Assert.Contains("El tiempo de inactividad ha sido superado", ex.Message);
         }
 
