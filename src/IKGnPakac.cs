@@ -7,7 +7,7 @@ namespace KGnPakacBD
     [GuidAttribute("403D489B-FD11-47B8-B7C9-2B9572BCECFC")]
     public interface IKGnPakac
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string pStServidor, string pStPuerto);
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
         int Generic(object pDataIN, out object pDataOUT);
         DateTime BuscarFechaServidor();
