@@ -2,7 +2,6 @@ using System;
 
 
 using System.ServiceModel;
-using KGnPakacBD;
 using KGnPakacBD.ServiceReference;
 using System.Runtime.InteropServices;
 
@@ -105,7 +104,7 @@ namespace KGnPakacBD
             }
 
             object[] parametros;
-            if (Params is object[] && !(Params is DBNull)) parametros = (object[])Params;
+            if (Params is object[]) parametros = (object[])Params;
             else
             {
                 parametros = new object[1];
@@ -431,8 +430,7 @@ namespace KGnPakacBD
             try
             {
                 object[] parameters = (object[])pDataIN;
-                int resultado = com.GenerarRMT(parameters);
-                return resultado;
+                return com.GenerarRMT(parameters);
             }
             catch (System.ServiceModel.FaultException ex)
             {

@@ -4,7 +4,6 @@ using System.Net.Sockets;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
 using System.Text;
-using KGnPakacBD;
 using Xunit;
 
 namespace KGnPakacBD.Tests
